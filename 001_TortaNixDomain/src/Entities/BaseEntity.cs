@@ -1,0 +1,12 @@
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace TortaNix.Domain.Entities;
+
+public class BaseEntity
+{
+    /// <summary>
+    /// The database assigns Id on insert, so new entities keep 0 until saved.
+    /// </summary>
+    [DatabaseGenerated(DatabaseGeneratedOption.Identity)]
+    public long Id { get; set; }
+}

@@ -1,0 +1,15 @@
+using TortaNix.Domain.Entities.Accounts;
+
+namespace TortaNix.Domain.Repositories;
+
+public interface IUserTeamRepository
+{
+    Task Create(UserTeam entity, bool save = false);
+
+    Task<List<UserAccount>> GetForTeam(long teamId);
+
+    /// <summary>
+    /// True when the user manages the given team.
+    /// </summary>
+    Task<bool> IsManger(string userId, long teamId);
+}
