@@ -2,6 +2,9 @@ using System.ComponentModel.DataAnnotations.Schema;
 
 namespace TortaNix.Domain.Entities;
 
+/// <summary>
+/// Long key shared by every domain row except Identity users.
+/// </summary>
 public class BaseEntity
 {
     /// <summary>

@@ -3,6 +3,9 @@ using System.ComponentModel.DataAnnotations.Schema;
 
 namespace TortaNix.Domain.Entities;
 
+/// <summary>
+/// Belongs to one team. Participants assign users and roles for each manga.
+/// </summary>
 public class Manga : BaseEntity
 {
     /// <summary>

@@ -1,22 +1,11 @@
-using TortaNix.Domain.Entities.Accounts;
-using TortaNix.Domain.Entities.MyTask;
-using System.ComponentModel.DataAnnotations.Schema;
-
 namespace TortaNix.Domain.Entities;
 
 /// <summary>
-/// Number is decimal, so in-between chapters such as 10.5 fit. Task stays null until one is
-/// created.
+/// Number is a float, so in-between chapters such as 10.5 fit. Task stays null until one is
+/// created and Tasks is loaded.
 /// </summary>
-public class MangaChapter : BaseEntity
+public partial class MangaChapter
 {
-    public long MangaId { get; set; }
-    public decimal Number { get; set; }
     public int PageCount { get; set; }
     public decimal? Cost { get; set; }
-
-    [ForeignKey("MangaId")]
-    public Manga Manga { get; set; } = null!;
-
-    public MyTask.MyTask? Task { get; set; }
 }

@@ -3,7 +3,7 @@ using TortaNix.Domain.Entities.MyTask;
 
 namespace TortaNix.Domain.Entities;
 
-public class MangaChapter : BaseEntity
+public partial class MangaChapter : BaseEntity
 {
     public string Name { get; set; }
 

@@ -31,5 +31,11 @@ public enum UserRoleType
         | QC
         | Pourer,
 
-    All = AllWithoutMaster | Master
+    All = AllWithoutMaster | Master,
+
+    /// <summary>
+    /// Outside All: a team membership flag that lets its holder act on every row of the team's
+    /// tasks.
+    /// </summary>
+    TeamManager = 1 << 10
 }

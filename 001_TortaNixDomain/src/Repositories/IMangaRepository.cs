@@ -28,5 +28,5 @@ public interface IMangaRepository
     /// Returns the manga's links whose role is among the given roles.
     /// </summary>
     Task<List<MangaUser>>
-        GetUsersForManga(long mangaId, IReadOnlyList<UserRoleType> roles);
+        GetUsersForManga(long mangaId, params IReadOnlyList<UserRoleType> roles);
 }

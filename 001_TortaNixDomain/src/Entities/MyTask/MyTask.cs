@@ -2,7 +2,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 
 namespace TortaNix.Domain.Entities.MyTask;
 
-public class MyTask : BaseEntity
+public partial class MyTask : BaseEntity
 {
     public long MangaChapterId { get; set; }
 

@@ -37,7 +37,7 @@ public class MangaRepository : CommonRepository<Manga>, IMangaRepository
     /// <summary>
     /// Flags combine, each adding its includes; null when the id is not found.
     /// </summary>
-    public Task<Manga?> GetById(long id, GetMangaWith getMangaWith = GetMangaWith.Nothing)
+    public Task<Manga?> GetById(long id, GetMangaWith getMangaWith = GetMangaWith.None)
     {
         var search = _dbSet.Where(e => e.Id == id);
 
@@ -71,7 +71,7 @@ public class MangaRepository : CommonRepository<Manga>, IMangaRepository
         return save ? Save() : Task.CompletedTask;
     }
 
-    public Task<List<MangaUser>> GetUsersForManga(long mangaId, IReadOnlyList<UserRoleType> roles)
+    public Task<List<MangaUser>> GetUsersForManga(long mangaId, params IReadOnlyList<UserRoleType> roles)
     {
         // An empty role list matches no one; any one listed flag suffices.
         return _mangaUsers.Where(c => c.MangaId == mangaId && roles.Any(r => c.Role.HasFlag(r))).ToListAsync();

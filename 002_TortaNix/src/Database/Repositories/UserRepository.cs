@@ -2,6 +2,7 @@ using Microsoft.EntityFrameworkCore;
 using TortaNix.Database.Context;
 using TortaNix.Domain.Entities.Accounts;
 using TortaNix.Domain.Enums;
+using TortaNix.Domain.Helpers;
 using TortaNix.Domain.Repositories;
 
 namespace TortaNix.Database.Repositories;
@@ -18,6 +19,18 @@ public class UserRepository : IUserRepository
         _dbSet = context.Set<UserAccount>();
     }
 
+    /// <summary>
+    /// The team's member who takes part in the manga with the stage's role; null when there is none.
+    /// </summary>
+    public Task<UserAccount?> GetUserForStage(long mangaId, long teamId, MyTaskStage stage)
+    {
+        var role = StageRoleConverter.GetRoleByStage(stage);
+        var mangaUsers = _context.Set<MangaUser>();
+
+        return _dbSet.FirstOrDefaultAsync(u => u.UserTeams.Any(ut => ut.TeamId == teamId) &&
+            mangaUsers.Any(mu => mu.MangaId == mangaId && mu.UserId == u.Id && mu.Role.HasFlag(role)));
+    }
+
     public Task<List<UserAccount>> GetUsers(string[] userIds)
     {
         // Ids with no account are skipped; an empty array gives an empty list.
@@ -31,12 +44,12 @@ public class UserRepository : IUserRepository
     {
         var search = _dbSet.Where(u => u.Id == userId);
         
-        if (getUserWith.HasFlag(GetUserWith.Track))
+        if (getUserWith.HasFlag(GetUserWith.Team))
         {
             search = search.Include(u => u.UserTeams).ThenInclude(ut => ut.Team);
         }
 
-        if (getUserWith.HasFlag(GetUserWith.Salaries))
+        if (getUserWith.HasFlag(GetUserWith.Salary))
         {
             search = search.Include(u => u.UserTeams).ThenInclude(ut => ut.Salaries);
         }
@@ -46,7 +59,7 @@ public class UserRepository : IUserRepository
     
     public async Task<bool> UserIsTeamManager(string userId, long teamId)
     {
-        var user = await GetUser(userId, GetUserWith.Track);
+        var user = await GetUser(userId, GetUserWith.Team);
 
         // False if the user is missing or not on the team; only the first matching membership
         // counts.

@@ -1,6 +1,5 @@
 using TortaNix.Database.Context;
 using TortaNix.Domain.Entities.Accounts;
-using TortaNix.Domain.Entities.Contacts;
 using TortaNix.Domain.Enums;
 using TortaNix.Domain.Repositories;
 using Microsoft.EntityFrameworkCore;
@@ -28,9 +27,9 @@ namespace TortaNix.Database.Repositories
 
 		public Task<bool> IsManger(string userId, long teamId)
 		{
-			// Matches only when the role value includes the Team flag, so a combined role like
-			// Team plus another still counts; a missing row or wrong user id gives false.
-			return _dbSet.AnyAsync(ut => ut.TeamId == teamId && ut.UserId==userId && ut.RoleType.HasFlag(UserRoleType.Team));
+			// Matches only when the role value includes the TeamManager flag, so a combined role like
+			// TeamManager plus another still counts; a missing row or wrong user id gives false.
+			return _dbSet.AnyAsync(ut => ut.TeamId == teamId && ut.UserId==userId && ut.RoleType.HasFlag(UserRoleType.TeamManager));
 		}
 	}
 }

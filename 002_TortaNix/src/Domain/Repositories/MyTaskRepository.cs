@@ -24,7 +24,7 @@ public class MyTaskRepository(ApplicationDbContext context) : Database.Repositor
                 .Include(c => c.MangaChapter)
                 .ThenInclude(mc => mc.Manga);
 
-        if (include.HasFlag(MyTaskInclude.MyTaskHistory))
+        if (include.HasFlag(MyTaskInclude.History))
             query = query.Include(c => c.History);
 
         if (include.HasFlag(MyTaskInclude.Comments))
