@@ -4,6 +4,7 @@ using Microsoft.Extensions.DependencyInjection;
 using TortaNix.Database;
 using TortaNix.Database.Context;
 using TortaNix.Domain;
+using TortaNix.Domain.Entities;
 using TortaNix.Domain.Entities.Accounts;
 using TortaNix.Domain.Enums;
 using TortaNix.Domain.Services;
@@ -73,6 +74,38 @@ public sealed class TestDatabase : IDisposable
             await services.GetRequiredService<IUnitOfWork>().SaveChanges();
         });
         return team.Id;
+    }
+
+    public static readonly UserRoleType[] StageRoles =
+    [
+        UserRoleType.RawUploader, UserRoleType.Skeil, UserRoleType.Translator, UserRoleType.Editor, UserRoleType.Cleaner,
+        UserRoleType.CleanMaster, UserRoleType.Taiper, UserRoleType.QC, UserRoleType.Pourer
+    ];
+
+    /// <summary>
+    /// One participant for each role of AllWithoutMaster; each account's id is its role's name.
+    /// </summary>
+    public static List<MangaUser> Participants() =>
+        StageRoles.Select(role => new MangaUser { UserId = role.ToString(), Role = role }).ToList();
+
+    /// <summary>
+    /// Adds a team of one member for each stage role, paid the given salaries of their role, and the
+    /// extra members; then a manga of that team with the stage members as its participants.
+    /// </summary>
+    public async Task<(long TeamId, long MangaId)> AddManga(UserTeamSalary[] salaries,
+        params (string Id, UserRoleType Role, UserTeamSalary[] Salaries)[] extraMembers)
+    {
+        var teamId = await AddTeam(StageRoles
+            .Select(role => (role.ToString(), role, salaries.Where(s => s.Role == role).ToArray()))
+            .Concat(extraMembers).ToArray());
+        var manga = new Manga { Name = "Manga", TeamId = teamId };
+        await Run(async services =>
+        {
+            var mangaService = services.GetRequiredService<IMangaService>();
+            await mangaService.Create("Master", manga);
+            await mangaService.LinkParticipants("Master", manga.Id, Participants());
+        });
+        return (teamId, manga.Id);
     }
 
     public void Dispose()

@@ -41,7 +41,7 @@ public class MangaRepository : CommonRepository<Manga>, IMangaRepository
     {
         var search = _dbSet.Where(e => e.Id == id);
 
-        if (getMangaWith.HasFlag(GetMangaWith.Participants))
+        if (getMangaWith.HasFlag(GetMangaWith.Users))
         {
             search = search.Include(m => m.Team)
                 .ThenInclude(t => t.UserTeams)
@@ -53,7 +53,7 @@ public class MangaRepository : CommonRepository<Manga>, IMangaRepository
             search = search.Include(m => m.MangaChapters);
         }
 
-        if (getMangaWith.HasFlag(GetMangaWith.Users))
+        if (getMangaWith.HasFlag(GetMangaWith.Participants))
         {
             search = search.Include(m => m.Participants).ThenInclude(mu => mu.Participant).ThenInclude(ua => ua.UserTeams);
         }
