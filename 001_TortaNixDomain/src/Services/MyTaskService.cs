@@ -202,7 +202,7 @@ public class MyTaskService : IMyTaskService
             await ChangeExistTaskExecutor(task, prevExecutor, taskExecutorDetached, newStage);
         }
 
-        await repository.Save();
+        if (saveChanges) await repository.Save();
     }
 
     /// <summary>
