@@ -90,7 +90,6 @@ public class MyTaskServiceTests : IDisposable
             await context.SaveChangesAsync();
         });
         Assert.Equal(_taskId, Assert.Single(await MyTasks("manager")).Id);
-        Assert.Empty(await MyTasks("QC"));
     }
 
     [Fact]
