@@ -14,7 +14,7 @@ namespace TortaNix.Tests;
 public class MyTaskServiceTests : IDisposable
 {
     private readonly TestDatabase _database = new();
-    private long _teamId, _chapterId, _taskId;
+    private long _teamId, _taskId;
 
     /// <summary>
     /// A manga of a team with a member for each stage role and a team manager, a chapter that pays
@@ -29,10 +29,9 @@ public class MyTaskServiceTests : IDisposable
             Coefficients = [new MangaChapterCoefficient { Stage = MyTaskStage.Translating, Coefficient = 1.5m }]
         };
         await Service<IMangaChapterService>(service => service.Save(chapter));
-        _chapterId = chapter.Id;
-        await Service<IMyTaskService>(service => service.Create(_chapterId));
+        await Service<IMyTaskService>(service => service.Create(chapter.Id));
         _taskId = (await Service<IMangaChapterService, MangaChapter>(service =>
-            service.GetById(_chapterId, MangaChapterInclude.Task))).Task!.Id;
+            service.GetById(chapter.Id, MangaChapterInclude.Task))).Task!.Id;
     }
 
     private Task Service<TService>(Func<TService, Task> action) where TService : notnull =>
