@@ -22,7 +22,7 @@ var services = scope.ServiceProvider;
 var context = services.GetRequiredService<ApplicationDbContext>();
 context.Database.EnsureCreated();
 
-// The sign-in side adds the team and one account for each stage role.
+// The sign-in side adds the team, its master and one account for each stage role.
 UserRoleType[] roles =
 [
     UserRoleType.RawUploader, UserRoleType.Skeil, UserRoleType.Translator, UserRoleType.Editor, UserRoleType.Cleaner,
@@ -30,18 +30,20 @@ UserRoleType[] roles =
 ];
 var team = new Team { Name = "Example team" };
 context.Add(team);
-context.AddRange(roles.Select(role => new UserAccount { Id = role.ToString(), UserName = role.ToString(), Name = role.ToString() }));
+context.AddRange(roles.Append(UserRoleType.Master)
+    .Select(role => new UserAccount { Id = role.ToString(), UserName = role.ToString(), Name = role.ToString() }));
 await context.SaveChangesAsync();
 
 var userService = services.GetRequiredService<IUserService>();
 foreach (var role in roles)
     await userService.LinkTeam(role.ToString(), team.Id, role, [new UserTeamSalary { Role = role, Salary = 100 }]);
+await userService.LinkTeam("Master", team.Id, UserRoleType.Master, []);
 await services.GetRequiredService<IUnitOfWork>().SaveChanges();
 
 var mangaService = services.GetRequiredService<IMangaService>();
 var manga = new Manga { Name = "Example manga", TeamId = team.Id };
-await mangaService.Create("RawUploader", manga);
-await mangaService.LinkParticipants("RawUploader", manga.Id,
+await mangaService.Create("Master", manga);
+await mangaService.LinkParticipants("Master", manga.Id,
     roles.Select(role => new MangaUser { UserId = role.ToString(), Role = role }).ToList());
 
 var chapterService = services.GetRequiredService<IMangaChapterService>();

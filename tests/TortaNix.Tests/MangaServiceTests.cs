@@ -1,3 +1,4 @@
+using System.Security.Authentication;
 using Microsoft.Extensions.DependencyInjection;
 using TortaNix.Domain.Entities;
 using TortaNix.Domain.Enums;
@@ -33,6 +34,11 @@ public class MangaServiceTests
             await Assert.ThrowsAsync<NotFoundEntityException>(() =>
                 mangaService.Update("member", new Manga { Id = 999, Name = "Missing" }));
             await Assert.ThrowsAsync<NotFoundEntityException>(() => mangaService.Delete("member", 999));
+            await Assert.ThrowsAsync<AuthenticationException>(() =>
+                mangaService.Update("stranger", new Manga { Id = first.Id, Name = "Taken" }));
+            await Assert.ThrowsAsync<AuthenticationException>(() => mangaService.Delete("stranger", first.Id));
+            await Assert.ThrowsAsync<AuthenticationException>(() =>
+                mangaService.Create("stranger", new Manga { Name = "Foreign", TeamId = teamId }));
         });
 
         await database.Run(async services =>
@@ -63,6 +69,8 @@ public class MangaServiceTests
         await database.Run(services => services.GetRequiredService<IMangaService>()
             .LinkParticipants("Master", mangaId, TestDatabase.Participants()));
         Assert.Equal(9, (await Get()).Participants!.Count);
+        await Assert.ThrowsAsync<AuthenticationException>(() => database.Run(services => services
+            .GetRequiredService<IMangaService>().LinkParticipants("RawUploader", mangaId, TestDatabase.Participants())));
 
         var withoutPourer = TestDatabase.Participants().SkipLast(1).ToList();
         await Assert.ThrowsAsync<ArgumentException>(() => database.Run(services =>

@@ -124,6 +124,9 @@ public class MyTaskServiceTests : IDisposable
         await Move(MyTaskStage.WaitRaw, MyTaskStage.Translating);
         Assert.Equal(MyTaskStatus.Complete, (await Row(MyTaskStage.WaitRaw))!.Status);
         Assert.Equal("Skeil", (await Row(MyTaskStage.Upscale))!.ExecutorId);
+        var historyCount = (await GetTask()).History.Count;
+        await Move(MyTaskStage.WaitRaw, MyTaskStage.Upscale);
+        Assert.Equal(historyCount, (await GetTask()).History.Count);
 
         await Move(MyTaskStage.Translating, MyTaskStage.Editing);
         await Move(MyTaskStage.Editing, MyTaskStage.Translating);
@@ -177,7 +180,8 @@ public class MyTaskServiceTests : IDisposable
         await Move(MyTaskStage.Translating, MyTaskStage.Editing);
 
         Assert.Null((await Row(MyTaskStage.WaitRaw))!.Salary);
-        Assert.Equal(50, (await Row(MyTaskStage.Upscale))!.Salary);
+        var upscale = (await Row(MyTaskStage.Upscale))!;
+        Assert.Equal(50, upscale.Salary);
         var unpaid = Assert.Single(await Service<ISalaryService, List<MyTaskExecutor>>(service =>
             service.GetSalaryForUser("Translator")));
         Assert.Equal(153, unpaid.Salary);
@@ -185,7 +189,7 @@ public class MyTaskServiceTests : IDisposable
 
         await _database.Run(async services =>
         {
-            await services.GetRequiredService<ISalaryService>().PaySalaryForParticipant("Translator", [unpaid.Id]);
+            await services.GetRequiredService<ISalaryService>().PaySalaryForParticipant("Translator", [unpaid.Id, upscale.Id]);
             await services.GetRequiredService<IUnitOfWork>().SaveChanges();
         });
 
@@ -194,5 +198,6 @@ public class MyTaskServiceTests : IDisposable
         Assert.Equal(153, history.Amount);
         Assert.Equal(unpaid.Id, Assert.Single(history.Tasks!).Id);
         Assert.Empty(await Service<ISalaryService, List<MyTaskExecutor>>(service => service.GetSalaryForUser("Translator")));
+        Assert.Single(await Service<ISalaryService, List<MyTaskExecutor>>(service => service.GetSalaryForUser("Skeil")));
     }
 }

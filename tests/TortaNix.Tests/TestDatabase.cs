@@ -89,15 +89,16 @@ public sealed class TestDatabase : IDisposable
         StageRoles.Select(role => new MangaUser { UserId = role.ToString(), Role = role }).ToList();
 
     /// <summary>
-    /// Adds a team of one member for each stage role, paid the given salaries of their role, and the
-    /// extra members; then a manga of that team with the stage members as its participants.
+    /// Adds a team of one member for each stage role, paid the given salaries of their role, its
+    /// master and the extra members; then a manga of that team with the stage members as its
+    /// participants.
     /// </summary>
     public async Task<(long TeamId, long MangaId)> AddManga(UserTeamSalary[] salaries,
         params (string Id, UserRoleType Role, UserTeamSalary[] Salaries)[] extraMembers)
     {
         var teamId = await AddTeam(StageRoles
             .Select(role => (role.ToString(), role, salaries.Where(s => s.Role == role).ToArray()))
-            .Concat(extraMembers).ToArray());
+            .Append(("Master", UserRoleType.Master, [])).Concat(extraMembers).ToArray());
         var manga = new Manga { Name = "Manga", TeamId = teamId };
         await Run(async services =>
         {

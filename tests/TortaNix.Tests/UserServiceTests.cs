@@ -61,13 +61,14 @@ public class UserServiceTests
     {
         using var database = new TestDatabase();
         var teamId = await database.AddTeam(
-            ("raw", UserRoleType.RawUploader, []), ("translator", UserRoleType.Translator, []));
+            ("raw", UserRoleType.RawUploader, []), ("translator", UserRoleType.Translator, []),
+            ("master", UserRoleType.Master, []));
         await database.AddTeam(("outsider", UserRoleType.Translator, []));
 
         await database.Run(async services =>
         {
             var manga = new Manga { Name = "Manga", TeamId = teamId };
-            await services.GetRequiredService<IMangaService>().Create("raw", manga);
+            await services.GetRequiredService<IMangaService>().Create("master", manga);
             var context = services.GetRequiredService<ApplicationDbContext>();
             context.Set<MangaUser>().AddRange(
                 new MangaUser { MangaId = manga.Id, UserId = "raw", Role = UserRoleType.RawUploader | UserRoleType.Skeil },

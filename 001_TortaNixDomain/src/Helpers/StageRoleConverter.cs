@@ -41,6 +41,6 @@ public static class StageRoleConverter
         UserRoleType.Pourer => MyTaskStage.WaitPourer,
         UserRoleType.Master => MyTaskStage.Complete,
 
-        _ => throw new InvalidEnumArgumentException(nameof(stage), (int)stage, typeof(MyTaskStage))
+        _ => throw new InvalidEnumArgumentException(nameof(stage), (int)stage, typeof(UserRoleType))
     };
 }

@@ -1,3 +1,4 @@
+using System.Security.Authentication;
 using TortaNix.Domain.Entities;
 using TortaNix.Domain.Entities.Accounts;
 using TortaNix.Domain.Enums;
@@ -19,13 +20,16 @@ namespace TortaNix.Domain.Services
 
         public async Task Create(string userId, Manga manga)
         {
+            if (!await UserIsMaster(userId, manga.TeamId))
+                throw new AuthenticationException("Пользователь не является мастером команды!");
+
             await _repository.Create(manga, true);
         }
 
         private async Task<bool> UserIsMaster(string userId, long teamId)
         {
             var user = await _userRepository.GetUser(userId, GetUserWith.Team);
-            return user.UserTeams
+            return user?.UserTeams
                 .FirstOrDefault(ut => ut.TeamId == teamId)?.RoleType
                 .HasFlag(UserRoleType.Master) ?? false;
         }
@@ -36,6 +40,9 @@ namespace TortaNix.Domain.Services
 
             if (oldManga == null)
                 throw new NotFoundEntityException(nameof(Manga), manga.Id);
+
+            if (!await UserIsMaster(userId, oldManga.TeamId))
+                throw new AuthenticationException("Пользователь не является мастером команды!");
 
             oldManga.Name = manga.Name;
 
@@ -53,6 +60,9 @@ namespace TortaNix.Domain.Services
 
             if (manga == null)
                 throw new NotFoundEntityException(nameof(Manga), id);
+
+            if (!await UserIsMaster(userId, manga.TeamId))
+                throw new AuthenticationException("Пользователь не является мастером команды!");
             
             await _repository.Delete(manga, true);
         }
@@ -68,6 +78,9 @@ namespace TortaNix.Domain.Services
 
             if (manga == null)
                 throw new NotFoundEntityException(nameof(Manga), mangaId);
+
+            if (!await UserIsMaster(userId, manga.TeamId))
+                throw new AuthenticationException("Пользователь не является мастером команды!");
 
             UserRoleType roles = 0;
             foreach (var user in users)

@@ -143,6 +143,13 @@ public class MyTaskService : IMyTaskService
         {
             return;
         }
+
+        // A completed row moves again only to open a stage that has no rows yet, as WaitRaw does for
+        // its second track; a repeated move returns quietly without saving.
+        if (executorInTask.Status == MyTaskStatus.Complete && task.MyTaskExecutors.Any(e => e.Stage == newStage))
+        {
+            return;
+        }
             
         // The leaving executor is marked Complete whether the move is forward or back.
         executorInTask.Status = MyTaskStatus.Complete;

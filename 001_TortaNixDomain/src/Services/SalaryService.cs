@@ -78,13 +78,13 @@ public class SalaryService : ISalaryService
         .Where(h => h.Tasks.Any(t => t.ExecutorId == userId)).ToListAsync();
 
     /// <summary>
-    /// Only listed ids that have a salary and are still unpaid are included; other ids are dropped
-    /// silently. If nothing matches, a record with amount 0 is still created.
+    /// Only listed ids of the user's own rows that have a salary and are still unpaid are included;
+    /// other ids are dropped silently. If nothing matches, a record with amount 0 is still created.
     /// </summary>
     public async Task PaySalaryForParticipant(string userId, List<long> taskExecutorIds)
     {
         var taskExecutors = await _taskExecutorRepository.GetQuery()
-            .Where(te => taskExecutorIds.Contains(te.Id) && te.Salary.HasValue && !te.UserSalaryHistoryId.HasValue)
+            .Where(te => te.ExecutorId == userId && taskExecutorIds.Contains(te.Id) && te.Salary.HasValue && !te.UserSalaryHistoryId.HasValue)
             .ToListAsync();
 
         // The Where filter ensures that every Salary here has a value.
