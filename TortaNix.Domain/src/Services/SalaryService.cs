@@ -51,9 +51,7 @@ public class SalaryService : ISalaryService
                     {
                         // A chapter with no coefficient for this stage pays the plain team rate.
                         // For example, rate 100 with coefficient 1.5 gives 150.
-                        var c = coefficient ?? 1;
-                        var salary = teamSalary.Value * c;
-                        taskExecutor.Salary = salary;
+                        taskExecutor.Salary = teamSalary.Value * (coefficient ?? 1);
                     }
                 }
             }
