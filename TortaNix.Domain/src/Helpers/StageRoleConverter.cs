@@ -28,7 +28,7 @@ public static class StageRoleConverter
     /// <summary>
     /// This is the reverse of GetRoleByStage, and each role maps to exactly one stage.
     /// </summary>
-    public static MyTaskStage GetStageByRole(UserRoleType stage) => stage switch
+    public static MyTaskStage GetStageByRole(UserRoleType role) => role switch
     {
         UserRoleType.RawUploader => MyTaskStage.WaitRaw,
         UserRoleType.Skeil => MyTaskStage.Upscale,
@@ -41,6 +41,6 @@ public static class StageRoleConverter
         UserRoleType.Pourer => MyTaskStage.WaitPourer,
         UserRoleType.Master => MyTaskStage.Complete,
 
-        _ => throw new InvalidEnumArgumentException(nameof(stage), (int)stage, typeof(UserRoleType))
+        _ => throw new InvalidEnumArgumentException(nameof(role), (int)role, typeof(UserRoleType))
     };
 }

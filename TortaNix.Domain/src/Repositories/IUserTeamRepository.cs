@@ -11,5 +11,5 @@ public interface IUserTeamRepository
     /// <summary>
     /// True when the user manages the given team.
     /// </summary>
-    Task<bool> IsManger(string userId, long teamId);
+    Task<bool> IsManager(string userId, long teamId);
 }

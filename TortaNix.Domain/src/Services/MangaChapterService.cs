@@ -35,11 +35,11 @@ namespace TortaNix.Domain.Services
                 .FirstOrDefaultAsync(c => c.Id == chapterId);
         }
 
-        private IQueryable<MangaChapter> IncludeChapter(IQueryable<MangaChapter> chapter, MangaChapterInclude include)
+        private IQueryable<MangaChapter> IncludeChapter(IQueryable<MangaChapter> query, MangaChapterInclude include)
         {
             if (include.HasFlag(MangaChapterInclude.Task))
             {
-                chapter = chapter
+                query = query
                     .Include(c => c.Tasks)
                     .ThenInclude(c => c.MyTaskExecutors)
                     .ThenInclude(e => e.Executor);
@@ -47,10 +47,10 @@ namespace TortaNix.Domain.Services
 
             if (include.HasFlag(MangaChapterInclude.Coefficients))
             {
-                chapter = chapter.Include(c => c.Coefficients);
+                query = query.Include(c => c.Coefficients);
             }
 
-            return chapter;
+            return query;
         }
 
         public async Task Save(MangaChapter newChapter)

@@ -300,12 +300,12 @@ public class MyTaskService : IMyTaskService
     }
 
     /// <summary>
-    /// Adds a new executor row in Wait and logs the stage change from oldTask. When the person
-    /// changes, the executor entry has a new name and an empty old value.
+    /// Adds a new executor row in Wait and logs the stage change from oldTaskExecutor. When the
+    /// person changes, the executor entry has a new name and an empty old value.
     /// </summary>
-    private async Task AddExecutor(MyTask task, MyTaskExecutor oldTask, MangaUser executor, MyTaskStage newStage)
+    private async Task AddExecutor(MyTask task, MyTaskExecutor oldTaskExecutor, MangaUser executor, MyTaskStage newStage)
     {
-        var newTask = new MyTaskExecutor()
+        var newTaskExecutor = new MyTaskExecutor()
         {
             TaskId = task.Id,
             Stage = newStage,
@@ -318,21 +318,21 @@ public class MyTaskService : IMyTaskService
             TaskId = task.Id,
             ChangeKind = MyTaskHistoryChangeKind.Stage,
             DateTimeStamp = DateTime.UtcNow,
-            NewValue = newTask.Stage.ToString(),
-            OldValue = oldTask.Stage.ToString()
+            NewValue = newTaskExecutor.Stage.ToString(),
+            OldValue = oldTaskExecutor.Stage.ToString()
         };
                     
         task.History.Add(stageHistory);
 
-        if (newTask.ExecutorId != oldTask.ExecutorId)
+        if (newTaskExecutor.ExecutorId != oldTaskExecutor.ExecutorId)
         {
-            var users = await userRepository.GetUsers(new[] { newTask.ExecutorId, oldTask.ExecutorId });
+            var users = await userRepository.GetUsers(new[] { newTaskExecutor.ExecutorId, oldTaskExecutor.ExecutorId });
             var executorHistory = new MyTaskHistory()
             {
                 TaskId = task.Id,
                 ChangeKind = MyTaskHistoryChangeKind.Executor,
                 DateTimeStamp = DateTime.UtcNow,
-                NewValue = users.First(u => u.Id == newTask.ExecutorId).Name,
+                NewValue = users.First(u => u.Id == newTaskExecutor.ExecutorId).Name,
                 OldValue = String.Empty
             };
                     
@@ -341,6 +341,6 @@ public class MyTaskService : IMyTaskService
             
         // The row joins the task's collection here, so it is stored with the next save of the
         // task.
-        task.MyTaskExecutors.Add(newTask);
+        task.MyTaskExecutors.Add(newTaskExecutor);
     }
 }

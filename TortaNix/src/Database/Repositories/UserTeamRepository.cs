@@ -25,7 +25,7 @@ namespace TortaNix.Database.Repositories
 			return _userAccounts.Include(c=>c.UserTeams).Where(c => c.UserTeams.Any(ut => ut.TeamId == teamId)).ToListAsync();
 		}
 
-		public Task<bool> IsManger(string userId, long teamId)
+		public Task<bool> IsManager(string userId, long teamId)
 		{
 			// Matches only when the role value includes the TeamManager flag, so a combined role like
 			// TeamManager plus another still counts; a missing row or wrong user id gives false.
